@@ -941,7 +941,7 @@ namespace Welririx.Core.Correspondence
         public Result OnCorrespondenceClick(params object[] p_objKeyColumn)
         {
             Result result = Result.Success;
-            GridState gsCorrespondenceSchedule = GetControlValContaining(m_CORRESPONDENCESCHEDULEGrid) as GridState;
+            GridState gsCorrespondenceSchedule = GetControlValueContaining(m_CORRESPONDENCESCHEDULEGrid) as GridState;
             ICorrespondenceSchedule objCorrespondenceSchedule = null;
             ICorrespondence objCorrespondence = null;
             int iReportId = NullDefault.IntDefault;
