@@ -145,10 +145,11 @@ namespace Welririx.Core.Correspondence
         {
             Result result = Result.Success;
             // Only a setup type above NullDefault.IntDefault is kept in state. Anything else falls
-            // back to the overload without a type, which also stores the skip-search flag.
+            // back to the overload without a type. Both paths store the skip-search flag.
             if (p_iSetupTypeId > NullDefault.IntDefault)
             {
                 SaveStateValue(m_SVSetupType, p_iSetupTypeId);
+                SaveStateValue(m_SVIsInitialSearchNotRequired, true);
                 SaveStateValue(m_SVOpenModal, p_bOpenModalWindow);
                 if (p_bOpenModalWindow)
                 {
@@ -229,8 +230,7 @@ namespace Welririx.Core.Correspondence
                 {
                     object oIsInitialSearchNotRequired = GetStateValue(m_SVIsInitialSearchNotRequired);
                     // A search runs on first load only when no InitView overload stored the skip
-                    // flag. Every shown InitView path stores it except the one that takes a setup
-                    // type above the default, and that path still stores it through the fallback.
+                    // flag. Every shown InitView path stores it, so the lookup opens without a search.
                     if (oIsInitialSearchNotRequired == NullDefault.NullObject)
                     {
                         result += OnSearchCorrespondences();
@@ -1269,9 +1269,9 @@ namespace Welririx.Core.Correspondence
 
             if (p_sFilePathAndName.Trim() != NullDefault.StringDefault && p_sFileContentType != NullDefault.StringDefault)
             {
-                // The name sent to the browser is the part after the last backslash.
-                // "D:\out\a.pdf" gives "a.pdf", and a path with no backslash is used whole.
-                int iIndex = p_sFilePathAndName.LastIndexOf('\\') + 1;
+                // The name sent to the browser is the part after the last separator.
+                // "D:\out\a.pdf" and "/out/a.pdf" give "a.pdf", and a path with none is used whole.
+                int iIndex = p_sFilePathAndName.LastIndexOfAny(new char[] { '\\', '/' }) + 1;
                 string sFileName = p_sFilePathAndName.Substring(iIndex);
 
                 CmdDownloadAttachment databuffer = new CmdDownloadAttachment();
@@ -1351,8 +1351,8 @@ namespace Welririx.Core.Correspondence
         private Result RefreshGridForStatus(GridState p_gState, int p_iCorrespondenceScheduleKey, CorrespondenceStatus p_enNewCorrespondenceStatus)
         {
             Result result = Result.Success;
-            // The grid source is expected to be a DataViewPager here, while the resend failure
-            // path reads it as a plain DataView.
+            // The grid source is a DataViewPager, which is also a DataView: the resend failure
+            // path reads the same source as a plain DataView.
             DataViewPager dvDefinition = (DataViewPager)p_gState.DataSource;
             DataRow[] drRow = dvDefinition.Table.DataTable.Select("CorrScheduleKey = " + p_iCorrespondenceScheduleKey);
             DataRow drRowItem = null;
