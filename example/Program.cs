@@ -73,7 +73,8 @@ namespace Welririx.Host
                     res = s_Server.Property(p_Args[0], p_Args.Count > 1 ? p_Args[1] : null, out objReturned);
                     break;
                 case "answer":
-                    res = s_Server.Answer(p_Args.Count > 0 && p_Args[0] == "row" ? new object[] { Row(p_Args.Skip(1)) } : p_Args.Cast<object>().ToArray());
+                    res = s_Server.Answer(p_Args.Count > 0 && p_Args[0] == "row" ? new object[] { GridState.OfSelectedRow(p_Args.Skip(1)
+                        .Select(c => c.Split(new[] { '=' }, 2)).Select(c => new KeyValuePair<string, string>(c[0], c[1])).ToList()) } : p_Args.Cast<object>().ToArray());
                     break;
                 case "show":
                     Show();
@@ -88,20 +89,6 @@ namespace Welririx.Host
             foreach (object objOut in outValues)
                 Console.WriteLine("  out " + Describe(objOut));
             Console.WriteLine("  result: " + res);
-        }
-
-        /// <summary>A grid state with one selected row of "column=value" cells, as a popup returns it.</summary>
-        private static GridState Row(IEnumerable<string> p_Cells)
-        {
-            DataTable dtRow = new DataTable();
-            List<string[]> cells = p_Cells.Select(c => c.Split(new[] { '=' }, 2)).ToList();
-            foreach (string[] cell in cells)
-                dtRow.Columns.Add(cell[0]);
-            dtRow.Rows.Add(cells.Select(c => (object)c[1]).ToArray());
-            Grid gdRow = new Grid { KeyField = cells[0][0] };
-            gdRow.AddData(new Welririx.Core.Data.Paging.DataTablePager(dtRow));
-            gdRow.State.Select(new[] { cells[0][1] });
-            return gdRow.State;
         }
 
         private static void PrintSent()

@@ -244,6 +244,20 @@ namespace Welririx.UI.Web.Controls
             return Result.Success;
         }
 
+        /// <summary>The state of a grid with one row of these cells, selected, as a popup returns it;
+        /// the first cell is the key.</summary>
+        public static GridState OfSelectedRow(IList<KeyValuePair<string, string>> p_Cells)
+        {
+            DataTable dtRow = new DataTable();
+            foreach (KeyValuePair<string, string> cell in p_Cells)
+                dtRow.Columns.Add(cell.Key);
+            dtRow.Rows.Add(p_Cells.Select(c => (object)c.Value).ToArray());
+            Grid gdRow = new Grid { KeyField = p_Cells[0].Key };
+            gdRow.AddData(new DataTablePager(dtRow));
+            gdRow.State.Select(new[] { p_Cells[0].Value });
+            return gdRow.State;
+        }
+
         /// <summary>Selects the rows with these keys, as a user's clicks would; the first is the
         /// selected key, posted as text.</summary>
         public Result Select(IList<string> p_Keys)

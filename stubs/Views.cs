@@ -62,7 +62,7 @@ namespace Welririx.Core.UI
                 if (tag.Groups[6].Value != "/")
                     parents.Push(objControl);
             }
-            SetControlFields(root);
+            SetControlFields(root, page.AllControls().ToList());
             Raise(root, "OnInit");
             Raise(root, "OnLoad");
             return page;
@@ -75,22 +75,13 @@ namespace Welririx.Core.UI
         }
 
         /// <summary>Each control field of the code-behind class gets the control of its name.</summary>
-        private static void SetControlFields(Control p_Root)
+        private static void SetControlFields(Control p_Root, List<Control> p_Controls)
         {
-            List<Control> controls = new List<Control>();
-            Stack<Control> stack = new Stack<Control>(p_Root.Controls.Cast<Control>());
-            while (stack.Count > 0)
-            {
-                Control control = stack.Pop();
-                controls.Add(control);
-                foreach (Control child in control.Controls)
-                    stack.Push(child);
-            }
             for (Type type = p_Root.GetType(); type.Assembly != typeof(Control).Assembly; type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
-                    Control control = controls.FirstOrDefault(c => c.ID == field.Name);
+                    Control control = p_Controls.FirstOrDefault(c => c.ID == field.Name);
                     if (control != null && field.FieldType.IsInstanceOfType(control))
                         field.SetValue(p_Root, control);
                 }

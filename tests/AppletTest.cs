@@ -6,7 +6,6 @@ using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Correspondence;
 using Welririx.Core.Data;
-using Welririx.Core.Data.Paging;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
@@ -114,18 +113,6 @@ namespace Welririx.Core.Correspondence.Tests
         {
             Server.Sent.Clear();
             return Server.Answer(p_Values);
-        }
-
-        /// <summary>A popup's answer: a grid state with one selected row.</summary>
-        protected static GridState Row(string p_sColumn, string p_sValue)
-        {
-            DataTable dtRow = new DataTable();
-            dtRow.Columns.Add(p_sColumn);
-            dtRow.Rows.Add(p_sValue);
-            Grid gdRow = new Grid { KeyField = p_sColumn };
-            gdRow.AddData(new DataTablePager(dtRow));
-            gdRow.State.Select(new[] { p_sValue });
-            return gdRow.State;
         }
 
         protected T Control<T>(string p_sId) where T : class

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -156,7 +157,7 @@ namespace Welririx.Core.Correspondence.Tests
             ClickFrom("ebAccount", "OnAccountNumberCustomPopupClick");
             Assert.Equal("Welririx.Billing.AccountNumberPopupApplet", Sent<CmdOpenApplet>().Single().Moniker);
             Assert.Equal(new object[] { "10" }, Opened);
-            Assert.True(Answer(Row("Account.Number", "1002")).IsSuccess);
+            Assert.True(Answer(GridState.OfSelectedRow(new[] { new KeyValuePair<string, string>("Account.Number", "1002") })).IsSuccess);
             Assert.Equal("1002", Text("ebAccount"));
         }
 
