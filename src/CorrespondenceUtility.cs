@@ -228,8 +228,9 @@ namespace Welririx.Core.Correspondence
                 return res;
 
             ICorrespondenceProcessSetup objSetup = objSchedule.CorrespondenceProcessSetup;
-            string sKind = objSetup.PrintReportInfo != null ? "Print" : "Attachment";
-            ICorrespondenceReport objReport = objSetup.PrintReportInfo ?? objSetup.AttachmentReportInfo;
+            ICorrespondenceReport objReport = objSetup.PrintReportInfo;
+            string sKind = objReport != null ? "Print" : "Attachment";
+            objReport = objReport ?? objSetup.AttachmentReportInfo;
             if (objReport == null)
             {
                 return new Result(typeof(CorrespondenceUtility), ResultCodes.FAILEDOperation, ResultSeverity.Error,

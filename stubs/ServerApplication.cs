@@ -13,7 +13,7 @@ namespace Welririx.Core.ServerApplication
 {
     public class ServerApplication
     {
-        private static bool s_bAssembliesLoaded;
+        private static List<Type> s_Types;
 
         /// <summary>The local strings, as applets name them through the server.</summary>
         public class Strings : global::Welririx.Core.ServerApplication.Strings { }
@@ -56,18 +56,17 @@ namespace Welririx.Core.ServerApplication
             return string.IsNullOrEmpty(p_sFullName) ? null : AllTypes().FirstOrDefault(t => t.FullName == p_sFullName);
         }
 
-        /// <summary>The classes of the application's assemblies (Welririx*.dll beside the program).</summary>
+        /// <summary>The classes of the application's assemblies (Welririx*.dll beside the program),
+        /// read once.</summary>
         private static IEnumerable<Type> AllTypes()
         {
-            if (!s_bAssembliesLoaded)
+            if (s_Types == null)
             {
-                foreach (string sFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Welririx*.dll"))
-                    Assembly.Load(AssemblyName.GetAssemblyName(sFile));
-                s_bAssembliesLoaded = true;
+                s_Types = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "Welririx*.dll")
+                    .Select(f => Assembly.Load(AssemblyName.GetAssemblyName(f)))
+                    .SelectMany(a => a.GetTypes()).ToList();
             }
-            return AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => a.GetName().Name.StartsWith("Welririx", StringComparison.Ordinal))
-                .SelectMany(a => a.GetTypes());
+            return s_Types;
         }
     }
 
