@@ -210,13 +210,19 @@ namespace Welririx.UI.Web
             return control == null ? p_sId : control.UniqueID;
         }
 
+        /// <summary>The value the page's control holds now, else the posted value.</summary>
         protected object GetControlValue(string p_sName)
         {
-            return VContext.ControlValues[p_sName];
+            object objValue;
+            Control control = Page.FindById(p_sName);
+            return control != null && Page.TryGetValue(control, out objValue) ? objValue : VContext.ControlValues[p_sName];
         }
 
         protected object GetControlValueContaining(string p_sPart)
         {
+            string sName = Matching(Page.AllControls().Where(c => c.ID != null && Page.TryGetValue(c, out _)).Select(c => c.UniqueID), p_sPart);
+            if (sName != null)
+                return GetControlValue(sName);
             string sKey = Matching(VContext.ControlValues.Keys.Cast<string>(), p_sPart);
             return sKey == null ? null : VContext.ControlValues[sKey];
         }

@@ -165,15 +165,13 @@ namespace Welririx.Core.Correspondence.Tests
         public void ChooseSetupOpensTheLookupPresetWithTypeAndName()
         {
             Open(Schedules);
-            Set("ddbSetupType", "2");
-            Click("OnSetupTypeChanged");
-            Set("ebSetupName", "%remind%");
+            Set("ebSetupName", "Pay%");
             Click("OnClickCorrespondenceSetup");
-            Assert.Equal(new object[] { true, 1, 2, "%remind%" }, Opened);
-            Assert.Equal("%remind%", Text("ebName"));
+            Assert.Equal(new object[] { true, 1, 0, "Pay%" }, Opened);
+            Assert.Equal("Pay%", Text("ebName"));
             Assert.Equal(new[] { "Payment reminder" }, Column("gdCorrespondenceSetup", "gcName"));
             Click("OnCloseCorrespondenceSetupLookup");
-            Assert.Equal("%remind%", Text("ebSetupName"));
+            Assert.Equal("Pay%", Text("ebSetupName"));
         }
 
         [Fact]

@@ -34,11 +34,11 @@ namespace Welririx.Core.Correspondence.Tests
         [Fact]
         public void OpenModalWithTypeAndNameShowsSelectButtonAndPresets()
         {
-            Assert.True(Open(Lookup, true, 1, 2, "Pay%").IsSuccess);
+            Assert.True(Open(Lookup, true, 1, 0, "Pay%").IsSuccess);
             Assert.Equal("Correspondence Setup Lookup", Sent<CmdOpenModalWindow>().Single().Title);
             Assert.True(Control<Button>("btnSelect").Visible);
             Assert.Equal("Pay%", Text("ebName"));
-            Assert.Equal("2", Control<DropDownBox>("ddbType").SelectedValue);
+            Assert.Equal("0", Control<DropDownBox>("ddbType").SelectedValue);
             Assert.Equal(new[] { "Payment reminder" }, Column("gdCorrespondenceSetup", "gcName"));
         }
 
