@@ -156,7 +156,7 @@ namespace Welririx.Core.Correspondence
                  objCorrespondenceProcessSetup.CorrespondenceProcessSetupKey = p_iProcessSetupKey;
 
                  res += ServerApplication.Strings.LoadLocalString(ref strDialogTitle, this, m_CORRESPONDENCESETUPPAGETitle);
-                 res = OpenModalWindow(PageUrl, m_CORRESPONDENCESETUPWINDOWWidth, m_CORRESPONDENCESETUPWINDOWHeight, strDialogTitle);
+                 res += OpenModalWindow(PageUrl, m_CORRESPONDENCESETUPWINDOWWidth, m_CORRESPONDENCESETUPWINDOWHeight, strDialogTitle);
             }
             else
             {
@@ -179,7 +179,7 @@ namespace Welririx.Core.Correspondence
                 SaveStateValue(m_SVDISABLEDSAVEButton, p_bDisableSaveButton.ToString());
 
                 res += ServerApplication.Strings.LoadLocalString(ref strDialogTitle, this, m_CORRESPONDENCESETUPPAGETitle);
-                res = OpenModalWindow(PageUrl, m_CORRESPONDENCESETUPWINDOWWidth, m_CORRESPONDENCESETUPWINDOWHeight, strDialogTitle);
+                res += OpenModalWindow(PageUrl, m_CORRESPONDENCESETUPWINDOWWidth, m_CORRESPONDENCESETUPWINDOWHeight, strDialogTitle);
             }
             else
             {

@@ -465,16 +465,14 @@ namespace Welririx.Core.Correspondence
 				// The returned key is held in state only while the grid is searched again, and is
 				// cleared right after.
 				SaveStateValue(m_SVCorrespondenceSetupKey, Converter.CastToInt(objParams[0]));
-				OnSearchCorrespondenceSetups();
+				res += OnSearchCorrespondenceSetups();
 				ClearStateValue(m_SVCorrespondenceSetupKey);
 			}
 			else
 			{
-				OnSearchCorrespondenceSetups();
+				res += OnSearchCorrespondenceSetups();
 			}
 
-			// res is never changed above, so this branch cannot run; the results of the searches
-			// are not passed back.
 			if (!res.IsSuccess)
 			{
 				res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,

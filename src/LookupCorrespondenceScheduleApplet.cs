@@ -347,7 +347,9 @@ namespace Welririx.Core.Correspondence
                 // not checked.
                 if (isScheduleDateEquals)
                 {
-                    DateTime dtScheduleDateEquals = Convert.ToDateTime(GetControlValueContaining(m_SCHEDULEDATEEQUALSEditBox));
+                    object oScheduleDateEquals = GetControlValueContaining(m_SCHEDULEDATEEQUALSEditBox);
+                    // An empty box reads as NullDefault.DateTimeDefault, so no date filter is added.
+                    DateTime dtScheduleDateEquals = Converter.CastToString(oScheduleDateEquals) == NullDefault.StringDefault ? NullDefault.DateTimeDefault : Convert.ToDateTime(oScheduleDateEquals);
                     if (dtScheduleDateEquals != NullDefault.DateTimeDefault)
                     {
                         dbOpCol.Add(new IDOperativeByCommonID(m_sProductFamily, "CorrespondenceSchedule.ScheduledDate", ComparisonOperator.Equals, dtScheduleDateEquals)); //By Scheduled Date
@@ -395,7 +397,9 @@ namespace Welririx.Core.Correspondence
                 bool isStartDateEquals = Converter.StringToBoolean(Converter.CastToString(GetControlValueContaining(m_STARTDATEEQUALSRadioButton)));
                 if (isStartDateEquals)
                 {
-                    DateTime dtStartDateEquals = Convert.ToDateTime(GetControlValueContaining(m_STARTDATEEQUALSEditBox));
+                    object oStartDateEquals = GetControlValueContaining(m_STARTDATEEQUALSEditBox);
+                    // An empty box reads as NullDefault.DateTimeDefault, so no date filter is added.
+                    DateTime dtStartDateEquals = Converter.CastToString(oStartDateEquals) == NullDefault.StringDefault ? NullDefault.DateTimeDefault : Convert.ToDateTime(oStartDateEquals);
                     if (dtStartDateEquals != NullDefault.DateTimeDefault)
                     {
                         dbOpCol.Add(new IDOperativeByCommonID(m_sProductFamily, "CorrespondenceSchedule.CorrespondenceSendDate", ComparisonOperator.Equals, dtStartDateEquals)); //By Start Date
@@ -556,7 +560,7 @@ namespace Welririx.Core.Correspondence
             {
                 if (iSetupType != NullDefault.IntDefault && iSetupType > 0)
                 {
-                    CallChildApplet(m_CORRESPONDENCESETUPLOOKUPAPPLETMoniker, new EventDelegate(OnSelectCorrespondenceSetup), true, iCorrSetupKey, iSetupType, objCorrSetup.Name);
+                    result = CallChildApplet(m_CORRESPONDENCESETUPLOOKUPAPPLETMoniker, new EventDelegate(OnSelectCorrespondenceSetup), true, iCorrSetupKey, iSetupType, objCorrSetup.Name);
                 }
                 else
                 {
@@ -656,11 +660,10 @@ namespace Welririx.Core.Correspondence
                                         // Cancelling clears the stored exception text along with
                                         // the status change.
                                         objCorrespondenceSchedule.ExceptionDescription = NullDefault.StringDefault;
-                                        // The update result is folded into the overall result. One
-                                        // failed update therefore makes the status refresh skip
-                                        // for every later row too.
-                                        result = result + objCorrespondenceSchedule.Update();
-                                        if (result.IsSuccess)
+                                        // The update result is kept for this row alone, so a failed
+                                        // row does not stop the status refresh of later rows.
+                                        itemResult += objCorrespondenceSchedule.Update();
+                                        if (itemResult.IsSuccess)
                                             result = result + RefreshGridForStatus(gsCorrespondenceSchedule, iScheduleKey, CorrespondenceStatus.Cancelled);
                                         else
                                         {
@@ -750,8 +753,8 @@ namespace Welririx.Core.Correspondence
                                     if (enGridCorrStatus != CorrespondenceStatus.Scheduled && enGridCorrStatus != CorrespondenceStatus.Failed)
                                     {
                                         iScheduleKey = Converter.CastToInt(gRow.Cells["CORRSCHEDULEKEY"].Value);
-                                        result += CorrespondenceUtility.ResendCorrespondence(iScheduleKey);
-                                        if (result.IsSuccess)
+                                        itemResult += CorrespondenceUtility.ResendCorrespondence(iScheduleKey);
+                                        if (itemResult.IsSuccess)
                                         {
                                             // After a successful resend, the grid status is set
                                             // locally. A sent flag of "Y" gives Failed. Otherwise
@@ -792,10 +795,10 @@ namespace Welririx.Core.Correspondence
                                                 // 750-character description keeps its first 600.
                                                 // AcceptChanges stops the edit from showing as a
                                                 // pending change.
-                                                drItem["ExceptionDesc"] = (result.Description.Length > m_CORRESPONDENCELOOKUPWINDOWHeight) ? result.Description.Substring(0, m_CORRESPONDENCELOOKUPWINDOWHeight) : result.Description;
+                                                drItem["ExceptionDesc"] = (itemResult.Description.Length > m_CORRESPONDENCELOOKUPWINDOWHeight) ? itemResult.Description.Substring(0, m_CORRESPONDENCELOOKUPWINDOWHeight) : itemResult.Description;
                                                 drItem.AcceptChanges();
                                             }
-                                            itemResult += new Result(AppletResultCodes.FAILEDOperation, ResultSeverity.Error, result.Description);
+                                            itemResult += new Result(AppletResultCodes.FAILEDOperation, ResultSeverity.Error, itemResult.Description);
                                             result += itemResult;
                                             itemResult = Result.Success;
                                             iResendFailureCnt++;

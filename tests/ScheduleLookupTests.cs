@@ -110,6 +110,9 @@ namespace Welririx.Core.Correspondence.Tests
             int iSoon = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Scheduled, DateTime.Today.AddDays(3).ToString("yyyy-MM-dd"), DateTime.Today.AddDays(4).ToString("yyyy-MM-dd"));
             Open(Schedules);
             Set("rbScheduleDateEquals", "true");
+            Set("rbStartDateEquals", "true");
+            Assert.True(Click(m_Search).IsSuccess);
+            Assert.Equal(Keys(iOld, iOlder, iSoon), Column(m_Grid, "CorrScheduleKey"));
             Set("ebScheduleDateEquals", "2020-03-10");
             Click(m_Search);
             Assert.Equal(Keys(iOld), Column(m_Grid, "CorrScheduleKey"));
@@ -196,13 +199,15 @@ namespace Welririx.Core.Correspondence.Tests
         {
             int iLocked = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Scheduled);
             Execute("UPDATE CorrSchedule SET ExceptionDesc = 'locked' WHERE CorrScheduleKey = @p0", iLocked);
+            int iLater = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Scheduled);
             Execute("CREATE TRIGGER KeepLocked BEFORE UPDATE ON CorrSchedule WHEN OLD.ExceptionDesc = 'locked' BEGIN SELECT RAISE(ABORT, 'The schedule is locked.'); END");
             Open(Schedules);
             Click(m_Search);
-            Select(m_Grid, iLocked);
+            Select(m_Grid, iLocked, iLater);
             Assert.False(Click("OnCancelCorrespondenceSchedule").IsSuccess);
             Assert.Equal("1Correspondence Encountered problem during the cancelation process;", Messages);
-            Assert.Equal(1L, Status(iLocked));
+            Assert.Equal(new object[] { 1L, 4L }, new[] { iLocked, iLater }.Select(Status));
+            Assert.Equal(new[] { "Scheduled", "Cancelled" }, Column(m_Grid, "gcStatus"));
         }
 
         [Fact]
@@ -248,18 +253,18 @@ namespace Welririx.Core.Correspondence.Tests
         [Fact]
         public void ResendFailureIsShownOnItsRowAndCountedWhileResentRowsGetTheirGridStatus()
         {
+            int iGone = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Cancelled);
             int iCancelled = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Cancelled);
             int iSent = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Cancelled, p_sSent: "Y");
-            int iGone = AddSchedule(m_iStatement, 0, CorrespondenceStatus.Cancelled);
             Open(Schedules);
             Click(m_Search);
             Execute("DELETE FROM CorrSchedule WHERE CorrScheduleKey = @p0", iGone);
-            Select(m_Grid, iCancelled, iSent, iGone);
+            Select(m_Grid, iGone, iCancelled, iSent);
             Click("OnResendCorrespondenceScheduleClick");
             Assert.False(Answer("No").IsSuccess);
             Assert.Equal("1Correspondence Encountered problem during the cancelation process;", Messages);
-            Assert.Equal(new[] { "Scheduled", "Failed", "Cancelled" }, Column(m_Grid, "gcStatus"));
-            Assert.Equal("Correspondence schedule " + iGone + " does not exist, so it cannot be resent.", Column(m_Grid, "ExceptionDesc").Last());
+            Assert.Equal(new[] { "Cancelled", "Scheduled", "Failed" }, Column(m_Grid, "gcStatus"));
+            Assert.Equal(new[] { "Correspondence schedule " + iGone + " does not exist, so it cannot be resent.", "", "" }, Column(m_Grid, "ExceptionDesc"));
         }
 
         [Fact]
