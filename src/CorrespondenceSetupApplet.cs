@@ -160,7 +160,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in InitView().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in InitView().");
             }
             return res;
         }
@@ -183,7 +183,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in InitView().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in InitView().");
             }
             return res;
         }
@@ -232,12 +232,12 @@ namespace Welririx.Core.Correspondence
                             if (res.IsSuccess)
                                 res = res + CloseModalView(objCorrespondenceProcessSetup.CorrespondenceProcessSetupKey,objCorrespondenceProcessSetup.Name);
                             else
-                                res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Error saving CorrespondenceProcessSetup in OnSaveCorrespondenceProcessSetup().");
+                                res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Error saving CorrespondenceProcessSetup in OnSaveCorrespondenceProcessSetup().");
                         }
                     }
                     else
                     {
-                        res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in OnSaveCorrespondenceProcessSetup().");
+                        res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in OnSaveCorrespondenceProcessSetup().");
                     }
                 }
                 else
@@ -256,7 +256,7 @@ namespace Welririx.Core.Correspondence
             ICorrespondenceProcessSetup objCorrespondenceProcessSetup = CompList.GetByID(m_CORRESPONDENCEPROCESSSETUP) as ICorrespondenceProcessSetup;
             if (objCorrespondenceProcessSetup == null)
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in ValidateSetupSettings().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in ValidateSetupSettings().");
             }
             return res;
         }
@@ -300,7 +300,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in OnCloseCorrespondenceProcessSetup().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in OnCloseCorrespondenceProcessSetup().");
             }
             return res;
         }
@@ -446,10 +446,10 @@ namespace Welririx.Core.Correspondence
                     // If setting a box fails, an extra error naming the field is added to the
                     // result.
                     if (!res.IsSuccess)
-                        res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to set eb" + strLookUpField + "control's value in OnSelectCorrespondenceReport().");
+                        res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to set eb" + strLookUpField + "control's value in OnSelectCorrespondenceReport().");
                 }
                 else
-                    res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in Complist in OnSelectCorrespondenceReport().");
+                    res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in Complist in OnSelectCorrespondenceReport().");
             }
             return res;
         }
@@ -465,7 +465,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in Complist in OnSelectCorrespondenceFilePath().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in Complist in OnSelectCorrespondenceFilePath().");
             }
             if (res.IsSuccess)
             {
@@ -525,7 +525,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in Complist in OnSelectSavedInFileSystem().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in Complist in OnSelectSavedInFileSystem().");
             }
             if (res.IsSuccess)
             {
@@ -775,7 +775,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in RenderCorrespondenceSetupPage().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object CorrespondenceProcessSetup in CompList in RenderCorrespondenceSetupPage().");
             }
             return res;
         }
@@ -907,7 +907,7 @@ namespace Welririx.Core.Correspondence
             }
             else
             {
-                res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object objCorrespondenceProcessSetup in Complist in FillCorrespondenceReportNames().");
+                res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object objCorrespondenceProcessSetup in Complist in FillCorrespondenceReportNames().");
             }
             return res;
         }
@@ -930,10 +930,10 @@ namespace Welririx.Core.Correspondence
                     res += Page.AddCommand(new Welririx.UI.Web.Controls.CmdSetValidationMsg(GetDecoratedName(p_sControlID), sMsg));
                 }
                 if (!res.IsSuccess)
-                    res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Display Message failed in DisplayMessage().");
+                    res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Display Message failed in DisplayMessage().");
             }
             else
-                res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to read resource file in DisplayMessage().");
+                res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to read resource file in DisplayMessage().");
             return res;
         }
         private Result DisableNavigationButton(string p_BtnName, bool p_Disable)
@@ -966,10 +966,10 @@ namespace Welririx.Core.Correspondence
                         }
                     }
                     else
-                        res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load CorrespondenceProcess.Config file in FillProcessTypeDropDown().");
+                        res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Error, "Unable to load CorrespondenceProcess.Config file in FillProcessTypeDropDown().");
                 }
                 else
-                    res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object objCorrespondenceProcessSetup in Complist in FillProcessTypeDropDown().");
+                    res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Error, "Null object objCorrespondenceProcessSetup in Complist in FillProcessTypeDropDown().");
 
                 if (res.IsSuccess)
                 {
@@ -1001,7 +1001,7 @@ namespace Welririx.Core.Correspondence
                 }
             }
             else
-                res += new Result(this, (long)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Not found controlddbType in FillProcessTypeDropDown().");
+                res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Error, "Not found controlddbType in FillProcessTypeDropDown().");
             return res;
         }
 

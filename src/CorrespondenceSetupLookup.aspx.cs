@@ -337,7 +337,7 @@ namespace Welririx.Core.Correspondence
 				{
 					// A missing select button is reported as critical, but the drop-down fill and
 					// the search below still run.
-					res += new Result(this, (long)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Critical, "Not found button control btnSelect in InitialLoad().");
+					res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Critical, "Not found button control btnSelect in InitialLoad().");
 				}
 
 				//Fill type drop down control of user authurized cs setup types.
@@ -404,14 +404,14 @@ namespace Welririx.Core.Correspondence
 				}
 				else
 				{
-					res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+					res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 						"Error calling LoadExternal() value in OnSearchCorrespondenceSetups().");
 				}
 
 			}
 			catch (Exception e)
 			{
-				res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 						"Unhadle exception occurred in OnSearchCorrespondenceSetups().", e);
 			}
 
@@ -450,7 +450,7 @@ namespace Welririx.Core.Correspondence
 			}
 			else
 			{
-				res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Critical,
 					"Null GridState object gsCorrespondenceSetup is Null in OnEditCorrespondenceSetup().");
 			}
 
@@ -475,7 +475,7 @@ namespace Welririx.Core.Correspondence
 
 			if (!res.IsSuccess)
 			{
-				res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 					"Error populating CorrespondenceSetup grid in OnCorrespondenceSetupAppletClosed().");
 			}
 			return res;
@@ -538,34 +538,34 @@ namespace Welririx.Core.Correspondence
 										res += OnSearchCorrespondenceSetups();
 										if (!res.IsSuccess)
 										{
-											res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+											res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 												"Error populating CorrespondenceSetup grid in OnDeleteCorrespondenceSetup().");
 										}
 									}
 									else
 									{
-										res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+										res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 											"Unable to delete CorrespondenceSetup object in OnDeleteCorrespondenceSetup().");
 									}
 								}
 							}
 							else
 							{
-								res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+								res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 									"Unable to load CorrespondenceSetup object in OnDeleteCorrespondenceSetup().");
 							}
 						}
 					}
 					else
 					{
-						res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Critical,
+						res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Critical,
 							"Null object CorrespondenceSetup in OnDeleteCorrespondenceSetup().");
 					}
 				}
 			}
 			else
 			{
-				res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Critical,
 					"Null GridState object gsCorrespondenceSetup in OnDeleteCorrespondenceSetup().");
 			}
 			return res;
@@ -589,7 +589,7 @@ namespace Welririx.Core.Correspondence
 					// the modal with NullDefault.IntDefault, meaning no setup was chosen.
 					if (selectedKey is string)
 					{
-						int iKey = Converter.CastToInt((string)selectedKey);
+						int iKey = Converter.CastToInt(selectedKey);
 						if(iKey != NullDefault.IntDefault)
 						{
 							if (iKey > 0)
@@ -674,7 +674,7 @@ namespace Welririx.Core.Correspondence
 		{
 			Result result = Result.Success;
 			result = OpenApplet(CorrespondenceSetupLookupApplet.m_CORRESPONDENCEIMAGEAPPLETMoniker,
-								Converter.CastToInt(1234));
+								1234);
 
 			return result;
 
@@ -727,7 +727,7 @@ namespace Welririx.Core.Correspondence
 						}
 						else
 						{
-							res += new Result(this, (long)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Critical, "Not found GridState or Grid Control in PopulateCorrespondenceSetupGrid.");
+							res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Critical, "Not found GridState or Grid Control in PopulateCorrespondenceSetupGrid.");
 						}
 					}
 					
@@ -735,7 +735,7 @@ namespace Welririx.Core.Correspondence
 			}
 			catch (Exception)
 			{
-				res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 					"Unhadle exception occurred in PopulateCorrespondenceSetupGrid().");
 			}
 			
@@ -785,7 +785,7 @@ namespace Welririx.Core.Correspondence
 						}
 						else
 						{
-							res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+							res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 								"Unable to load Correspondence Process Setup object in PopulateCorrespondenceSetupGrid.");
 							// The loop stops at the first row that fails to load, and
 							// AcceptChanges below is skipped, so the rows that follow keep empty
@@ -795,7 +795,7 @@ namespace Welririx.Core.Correspondence
 					}
 					else
 					{
-						res += new Result(this, (long)AppletResultCodes.NULLComponent, ResultSeverity.Critical,
+						res += new Result(this, AppletResultCodes.NULLComponent, ResultSeverity.Critical,
 							"Null object CorrespondenceProcessSetup in PopulateCorrespondenceSetupGrid().");
 						break;
 					}
@@ -819,7 +819,7 @@ namespace Welririx.Core.Correspondence
 			}
 			catch (Exception)
 			{
-				res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 					"Unhadle exception occurred in PopulateCorrespondenceSetupGrid().");
 			}
 			
@@ -893,19 +893,19 @@ namespace Welririx.Core.Correspondence
 					}
 					else
 					{
-						res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+						res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 							"Unable to load CorrespondenceProcessSetupTypes in FillProcessTypeDropDown().");
 					}
 				}
 				else
 				{
-					res += new Result(this, (long)AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
+					res += new Result(this, AppletResultCodes.FAILEDOperation, ResultSeverity.Critical,
 						"Unable to load CorrespondenceProcessSetupTypes in FillProcessTypeDropDown().");
 				}
 			}
 			else
 			{
-				res += new Result(this, (long)AppletResultCodes.NOTFOUNDControl, ResultSeverity.Critical,
+				res += new Result(this, AppletResultCodes.NOTFOUNDControl, ResultSeverity.Critical,
 					"Not found controlddbType in FillProcessTypeDropDown().");
 			}
 	

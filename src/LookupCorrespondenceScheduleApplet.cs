@@ -740,7 +740,7 @@ namespace Welririx.Core.Correspondence
                             // The action depends on the status text shown in the grid, not on a
                             // fresh load. Text that does not match an enum name throws and is
                             // counted as a failure.
-                            CorrespondenceStatus enGridCorrStatus = (CorrespondenceStatus)Enum.Parse(typeof(CorrespondenceStatus), Converter.CastToString(Converter.CastToString(gRow.Cells["gcStatus"].Value).Trim()));
+                            CorrespondenceStatus enGridCorrStatus = (CorrespondenceStatus)Enum.Parse(typeof(CorrespondenceStatus), Converter.CastToString(gRow.Cells["gcStatus"].Value).Trim());
                             switch (enGridCorrStatus)
                             {
                                 // Rows already in Processing or Resend are passed over.
@@ -1019,7 +1019,7 @@ namespace Welririx.Core.Correspondence
 
                     if (sReportMimeType != NullDefault.StringDefault)
                     {
-                        sCorrespondenceName = Welririx.Core.EMail.GetMimeType(sReportMimeType.ToString());
+                        sCorrespondenceName = Welririx.Core.EMail.GetMimeType(sReportMimeType);
 
                         string sFilePath = NullDefault.StringDefault;
                         string sFileName = NullDefault.StringDefault;
@@ -1192,15 +1192,15 @@ namespace Welririx.Core.Correspondence
                         colControls.Add(vcEnumerator.Key.ToString());
                 }
 
-                foreach (object oControl in colControls)
+                foreach (string sControl in colControls)
                 {
-                    if (((string)oControl).IndexOf("eb") != -1)
-                        result = result + SetControlValue((string)oControl, "");
-                    else if (((string)oControl).IndexOf("cb") != -1)
-                        result = result + SetControlValue((string)oControl, false);
+                    if (sControl.IndexOf("eb") != -1)
+                        result = result + SetControlValue(sControl, "");
+                    else if (sControl.IndexOf("cb") != -1)
+                        result = result + SetControlValue(sControl, false);
                     else
                     {
-                        SearchRange ctrl = GetControlValue((string)oControl) as SearchRange;
+                        SearchRange ctrl = GetControlValue(sControl) as SearchRange;
                         foreach (object o in ctrl.Items)
                         {
                             if (o is EditBox)
