@@ -733,8 +733,6 @@ namespace Welririx.Core.Correspondence
             if ((comp != null) && comp.Attachments.Count > 0)
             {
                 Welririx.Resources.IEmployeeAttachment attachment = (Welririx.Resources.IEmployeeAttachment)comp.Attachments[0];
-                int attachmentKey = attachment.Attachment.AttachmentKey;
-                int attachmentId = attachment.Attachment.AttachmentID;
                 string catalogId = attachment.Attachment.Catalog.CatalogID;
                 res += SetControlValueContaining(m_ATTACHMENTCATALOGEditBox, catalogId);
             }
@@ -871,7 +869,6 @@ namespace Welririx.Core.Correspondence
         {
             Result res = Result.Success;
             ICorrespondenceProcessSetup objCorrespondenceProcessSetup = CompList.GetByID(m_CORRESPONDENCEPROCESSSETUP) as ICorrespondenceProcessSetup;
-            string strReportName = NullDefault.StringDefault;
 
             if (objCorrespondenceProcessSetup != null)
             {

@@ -288,7 +288,6 @@ namespace Welririx.Core.Correspondence
             string sSetupName = Converter.CastToString(GetControlValueContaining(m_SETUPNAMEEditBox));
             if (!sSetupName.Equals(NullDefault.StringDefault))
             {
-                ICorrespondenceProcessSetup objCP = ServerApplication.NewComponent<ICorrespondenceProcessSetup>();
                 dbOpCol.Add(new IDOperativeByCommonID(m_sProductFamily, "CorrespondenceSchedule.CorrespondenceProcessSetup.Name", ComparisonOperator.Like, sSetupName));
             }
 

@@ -39,9 +39,8 @@ namespace Welririx.Core.Correspondence {
                 // serializing.
                 theResult = GetTaskConditionStateValue(m_SVRUNTASKCONDITION, out m_RunConfig);
 
-                object condition = m_RunConfig;
-                if(theResult && condition != null)
-                    s.Serialize(w, condition);
+                if(theResult && m_RunConfig != null)
+                    s.Serialize(w, m_RunConfig);
 
                 return sb.ToString();
 
@@ -131,8 +130,6 @@ namespace Welririx.Core.Correspondence {
         }
 
         public override Result OnValidate() {
-			Core.Result theResult = Result.Success;
-
             return GetControlValues();
         }
 
