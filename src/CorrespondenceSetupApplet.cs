@@ -275,7 +275,7 @@ namespace Welririx.Core.Correspondence
                     // The message goes on the file path box itself. The error result that follows
                     // makes the caller stop the save.
                     res += Page.AddCommand(new Welririx.UI.Web.Controls.CmdSetValidationMsg(GetDecoratedName(m_FILEPATHEditBox), "The specified output file path is not found."));
-                    res +=new Result (this, 1,ResultSeverity.Error," File Not found.");
+                    res +=new Result (this, AppletResultCodes.FAILEDOperation,ResultSeverity.Error," File Not found.");
                     return res;
                 }
             }
@@ -1003,8 +1003,7 @@ namespace Welririx.Core.Correspondence
         }
 
         /// <summary>
-        /// Numeric codes for the results this applet creates. One result in CheckFilesInSystem uses
-        /// the literal 1, which has the same value as FAILEDOperation.
+        /// Numeric codes for the results this applet creates.
         /// </summary>
         public struct AppletResultCodes
         {

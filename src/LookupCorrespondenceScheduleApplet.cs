@@ -68,6 +68,7 @@ namespace Welririx.Core.Correspondence
 
         private const int m_CORRESPONDENCELOOKUPWINDOWWidth = 1400;
         private const int m_CORRESPONDENCELOOKUPWINDOWHeight = 600;
+        private const int m_EXCEPTIONDESCMaxLength = 600;
         private const string m_CORRESPONDENCEPSCHEDULELOOKUPPAGETitle = "PageTitle";
         #endregion Member Constants
 
@@ -789,12 +790,12 @@ namespace Welririx.Core.Correspondence
                                             {
                                                 drItem = drCol[0];
                                                 // A failed resend writes its error text into the
-                                                // row's ExceptionDesc column, cut to 600 characters,
-                                                // the value of m_CORRESPONDENCELOOKUPWINDOWHeight; a
+                                                // row's ExceptionDesc column, cut to
+                                                // m_EXCEPTIONDESCMaxLength (600) characters; a
                                                 // 750-character description keeps its first 600.
                                                 // AcceptChanges stops the edit from showing as a
                                                 // pending change.
-                                                drItem["ExceptionDesc"] = (itemResult.Description.Length > m_CORRESPONDENCELOOKUPWINDOWHeight) ? itemResult.Description.Substring(0, m_CORRESPONDENCELOOKUPWINDOWHeight) : itemResult.Description;
+                                                drItem["ExceptionDesc"] = (itemResult.Description.Length > m_EXCEPTIONDESCMaxLength) ? itemResult.Description.Substring(0, m_EXCEPTIONDESCMaxLength) : itemResult.Description;
                                                 drItem.AcceptChanges();
                                             }
                                             itemResult += new Result(AppletResultCodes.FAILEDOperation, ResultSeverity.Error, itemResult.Description);
@@ -1069,7 +1070,7 @@ namespace Welririx.Core.Correspondence
                             {
                                 // The same 600-character cut applies here, so a long transform
                                 // error fits the ExceptionDesc column before the grid is redrawn.
-                                drRowItem["ExceptionDesc"] = (result.Description.Length > m_CORRESPONDENCELOOKUPWINDOWHeight) ? result.Description.Substring(0, m_CORRESPONDENCELOOKUPWINDOWHeight) : result.Description;
+                                drRowItem["ExceptionDesc"] = (result.Description.Length > m_EXCEPTIONDESCMaxLength) ? result.Description.Substring(0, m_EXCEPTIONDESCMaxLength) : result.Description;
                                 drRowItem.AcceptChanges();
                                 result += gsCorrespondenceSchedule.Refresh(true);
                             }
