@@ -948,7 +948,7 @@ namespace Welririx.Core.Correspondence
             object objControl = FindControl(m_CORRSETUPTYPEDropdownBox);
             if (objControl != null)
             {
-                Welririx.UI.Web.Controls.DropDownBox eb = (Welririx.UI.Web.Controls.DropDownBox)objControl;
+                Welririx.UI.Web.Controls.DropDownBox ddbType = (Welririx.UI.Web.Controls.DropDownBox)objControl;
                 ICorrespondenceProcessSetup objCorrespondenceProcessSetup = CompList.GetByID(m_CORRESPONDENCEPROCESSSETUP) as ICorrespondenceProcessSetup;
                 if (objCorrespondenceProcessSetup != null)
                 {
@@ -985,7 +985,7 @@ namespace Welririx.Core.Correspondence
                                 && !strProcessId.Trim().Equals(NullDefault.StringDefault) && !strProductFamily.Trim().Equals(NullDefault.StringDefault) && !strProcessMoniker.Trim().Equals(NullDefault.StringDefault))
                             {
                                 //*** Adding row to the DropDown
-                                eb.AddItem(new Welririx.UI.Web.Controls.DropDownItem(strProcessName, strProcessId, NullDefault.StringDefault));
+                                ddbType.AddItem(new Welririx.UI.Web.Controls.DropDownItem(strProcessName, strProcessId, NullDefault.StringDefault));
                             }
                         }
                     }

@@ -859,19 +859,19 @@ namespace Welririx.Core.Correspondence
 						
 						foreach (System.Data.DataRow row in dtProcessSetup.Rows)
 						{
-							string moduletype = row["TypeName"].ToString();
-							string moduletypeid = row["TypeId"].ToString();
-							string modulecaption = row["ProductFamily"].ToString();
-							string moduleobject = row["Moniker"].ToString();
+							string sTypeName = row["TypeName"].ToString();
+							string sTypeId = row["TypeId"].ToString();
+							string sProductFamily = row["ProductFamily"].ToString();
+							string sMoniker = row["Moniker"].ToString();
 
 							// Rows missing a type name, id, product family or moniker are left out
 							// of the drop-down.
-							if(!moduletype.Trim().Equals(NullDefault.StringDefault) &&
-								!moduletypeid.Trim().Equals(NullDefault.StringDefault) &&
-								!modulecaption.Trim().Equals(NullDefault.StringDefault) &&
-								!moduleobject.Trim().Equals(NullDefault.StringDefault))
+							if(!sTypeName.Trim().Equals(NullDefault.StringDefault) &&
+								!sTypeId.Trim().Equals(NullDefault.StringDefault) &&
+								!sProductFamily.Trim().Equals(NullDefault.StringDefault) &&
+								!sMoniker.Trim().Equals(NullDefault.StringDefault))
 							{
-								ddbType.AddItem( new DropDownItem(moduletype, moduletypeid, NullDefault.StringDefault));
+								ddbType.AddItem( new DropDownItem(sTypeName, sTypeId, NullDefault.StringDefault));
 							}
 						}
 						// Set the drop down control to the current ProcessSetup

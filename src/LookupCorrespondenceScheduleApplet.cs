@@ -952,11 +952,11 @@ namespace Welririx.Core.Correspondence
             {
                 try
                 {
-                    DataViewPager dvQueue = (DataViewPager)gsCorrespondenceSchedule.DataSource;
+                    DataViewPager dvCorrespondenceSchedule = (DataViewPager)gsCorrespondenceSchedule.DataSource;
                     // The first event argument is the clicked row's schedule key, used to find
                     // that row in the grid's data. When no single row matches, drRowItem stays
                     // null and the next line throws into the catch.
-                    DataRow[] drRow = dvQueue.Table.DataTable.Select("CorrScheduleKey = " + p_objKeyColumn[0]);
+                    DataRow[] drRow = dvCorrespondenceSchedule.Table.DataTable.Select("CorrScheduleKey = " + p_objKeyColumn[0]);
                     DataRow drRowItem = null;
                     if (drRow.Length == 1)
                         drRowItem = drRow[0];
@@ -1227,9 +1227,9 @@ namespace Welririx.Core.Correspondence
         /// LoadCorrespondenceDetailFile
         /// </summary>
         /// <param name="p_iCorrespondenceScheduleKey"></param>
-        /// <param name="p_iReportMimeType"></param>
+        /// <param name="p_sReportMimeType"></param>
         /// <returns></returns>
-        private Result LoadCorrespondenceDetailFile(int p_iCorrespondenceScheduleKey, string p_iReportMimeType)
+        private Result LoadCorrespondenceDetailFile(int p_iCorrespondenceScheduleKey, string p_sReportMimeType)
         {
             Result result = Result.Success;
             string sContentType = NullDefault.StringDefault;
@@ -1246,11 +1246,11 @@ namespace Welririx.Core.Correspondence
                     sPathAndFileName = objCorrespondence.CorrespondenceFilePath.Trim() + objCorrespondence.FileName.Trim();
                 }
             }
-            if (p_iReportMimeType != NullDefault.StringDefault)
+            if (p_sReportMimeType != NullDefault.StringDefault)
             {
                 // The output type is lower-cased before the MIME lookup. The click handler's
                 // non-embedded branch passes it unchanged.
-                sContentType = Core.EMail.GetMimeType(p_iReportMimeType.ToLower());
+                sContentType = Core.EMail.GetMimeType(p_sReportMimeType.ToLower());
             }
 
             if (sPathAndFileName.Trim() != NullDefault.StringDefault && sContentType != NullDefault.StringDefault)
@@ -1356,8 +1356,8 @@ namespace Welririx.Core.Correspondence
             Result result = Result.Success;
             // The grid source is a DataViewPager, which is also a DataView: the resend failure
             // path reads the same source as a plain DataView.
-            DataViewPager dvDefinition = (DataViewPager)p_gState.DataSource;
-            DataRow[] drRow = dvDefinition.Table.DataTable.Select("CorrScheduleKey = " + p_iCorrespondenceScheduleKey);
+            DataViewPager dvCorrespondenceSchedule = (DataViewPager)p_gState.DataSource;
+            DataRow[] drRow = dvCorrespondenceSchedule.Table.DataTable.Select("CorrScheduleKey = " + p_iCorrespondenceScheduleKey);
             DataRow drRowItem = null;
             if (drRow.Length == 1)
             {
@@ -1551,11 +1551,11 @@ namespace Welririx.Core.Correspondence
                         result += gsCorrespondenceSchedule.AddData(p_dtCorrespondenceSchedule);
                     else
                     {
-                        Grid QGrid = FindControl(m_CORRESPONDENCESCHEDULEGrid) as Grid;
-                        if (QGrid != NullDefault.NullObject)
+                        Grid gdCorrespondenceSchedule = FindControl(m_CORRESPONDENCESCHEDULEGrid) as Grid;
+                        if (gdCorrespondenceSchedule != NullDefault.NullObject)
                         {
-                            result += QGrid.AddData(p_dtCorrespondenceSchedule);
-                            QGrid.DataBind();
+                            result += gdCorrespondenceSchedule.AddData(p_dtCorrespondenceSchedule);
+                            gdCorrespondenceSchedule.DataBind();
                         }
                         else
                         {
